@@ -153,7 +153,7 @@ public class TreeController : My_tk2dUIBaseDemoController {
 		return treeState.Blackies.Count == 9 &&
 		treeState.FloorStates.Keys.Count == 9 &&
 		treeState.QuestStates.Count == Tree.Tasks.Quests.AllQuests.Count &&
-		Tree.Tasks.Quests.IsQuestDone(Tree.Tasks.Quests.AllQuests.Last().Key) &&
+		treeState.QuestStates.TryGetValue(Tree.Tasks.Quests.AllQuests.Last().Key, out var lastProgress) && lastProgress >= Tree.Tasks.Quests.AllQuests.Last().Defs.Count &&
 		treeState.FloorStates[firstRoom].Fixed.Count == StateHolder.Instance.Index.GetFloorSizeByKey(firstRoom);
 	}
 
@@ -204,6 +204,9 @@ public class TreeController : My_tk2dUIBaseDemoController {
 	}
 
 	void LoadRoomsFromBundle() {
+		foreach (var node in tree2Bundle.LoadAllAssets<GameObject>()) {
+			Instantiate(node);
+		}
 	}
 
 	void OptimizeForLongScreens() {
