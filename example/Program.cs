@@ -23,8 +23,8 @@ public static class Program {
 			if (words.Length == 0) continue;
 			try {
 				Run(words);
-			} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
-				Console.WriteLine(Help);
+			} catch (Exception e) {
+				Console.WriteLine(e.Message + "\n" + Help);
 				continue;
 			}
 			Scene.Frame(1 / 30f);
@@ -36,7 +36,7 @@ public static class Program {
 		var view = TreeView.Instance;
 		switch (words[0]) {
 			case "scroll": view.TreeController.scrollableArea.Value = float.Parse(words[1]); break;
-			case "task": NewTask(words); break;
+			case "task": NewTask(words[1], words.Length > 2 ? words[2] : null); break;
 			case "click": view.TasksView.GetComponentInChildren<Tree.Code.Tasks.TaskView>()?.FixButton.SimulateClick(); break;
 			case "tap": view.TasksView.DialogBox.NextButton.SimulateClick(); break;
 			case "answer": view.NewDataMessage.SimulateClick(); break;
@@ -48,18 +48,19 @@ public static class Program {
 	}
 
 	/// <summary>The tasks window: one row for the room in view.</summary>
-	static void NewTask(string[] words) {
+	public static Tree.Code.Tasks.TaskView NewTask(string kind, string argument) {
 		var tasks = TreeView.Instance.TasksView;
 		foreach (Transform old in tasks.transform) Object.Destroy(old.gameObject);
 		tasks.gameObject.SetActive(true);
 		var row = Object.Instantiate(Scene.TaskRow, tasks.transform);
 		var room = TreeView.Instance.ActiveRoomHanlder.name;
-		switch (words[1]) {
-			case "fix": row.InitFixThing(TreeView.RoomKeyToIndexMap[room], int.Parse(words[2])); break;
+		switch (kind) {
+			case "fix": row.InitFixThing(TreeView.RoomKeyToIndexMap[room], int.Parse(argument)); break;
 			case "invite": row.InitInviteBlackie(room); break;
-			case "quest": row.InitQuest(words[2]); break;
+			case "quest": row.InitQuest(argument); break;
 			default: throw new FormatException();
 		}
+		return row;
 	}
 
 	static void ListQuests() {

@@ -31,14 +31,14 @@ namespace UnityEngine {
 			var playing = MonoBehaviour.playing;
 			MonoBehaviour.playing = false;
 			var copy = Clone(go, map);
-			foreach (var pair in map.Where(p => p.Key is MonoBehaviour)) {
+			foreach (var pair in map.Where(p => p.Key is Component)) {
 				foreach (var field in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
 					var value = field.GetValue(pair.Key);
 					if (value is Object o && map.TryGetValue(o, out var mapped)) value = mapped;
 					field.SetValue(pair.Value, value);
 				}
 			}
-			if (parent == null) copy.name += "(Clone)";
+			copy.name += "(Clone)";
 			copy.transform.SetParent(parent);
 			MonoBehaviour.playing = playing;
 			if (copy.activeInHierarchy) MonoBehaviour.Notify(copy.transform, true);
@@ -49,8 +49,6 @@ namespace UnityEngine {
 			var go = new GameObject(src.name) { activeSelf = src.activeSelf };
 			map[src] = go;
 			map[src.transform] = go.transform;
-			go.transform.localPosition = src.transform.localPosition;
-			go.transform.localScale = src.transform.localScale;
 			foreach (var c in src.components.Skip(1)) {
 				map[c] = go.Attach((Component)Activator.CreateInstance(c.GetType()), false);
 			}
