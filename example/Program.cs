@@ -37,14 +37,19 @@ public static class Program {
 		switch (words[0]) {
 			case "scroll": view.TreeController.scrollableArea.Value = float.Parse(words[1]); break;
 			case "task": NewTask(words[1], words.Length > 2 ? words[2] : null); break;
-			case "click": view.TasksView.GetComponentInChildren<Tree.Code.Tasks.TaskView>()?.FixButton.SimulateClick(); break;
-			case "tap": view.TasksView.DialogBox.NextButton.SimulateClick(); break;
-			case "answer": view.NewDataMessage.SimulateClick(); break;
-			case "house": view.Tree2Button.SimulateClick(); break;
+			case "click": Press(view.TasksView.GetComponentInChildren<Tree.Code.Tasks.TaskView>()?.FixButton); break;
+			case "tap": Press(view.TasksView.DialogBox.NextButton); break;
+			case "answer": Press(view.NewDataMessage); break;
+			case "house": Press(view.Tree2Button); break;
 			case "wait": for (var t = float.Parse(words[1]); t > 0; t -= 0.1f) Scene.Frame(Math.Min(t, 0.1f)); break;
 			case "quests": ListQuests(); break;
 			default: throw new FormatException();
 		}
+	}
+
+	/// <summary>Only what is on the screen can be tapped.</summary>
+	static void Press(tk2dUIItem item) {
+		if (item != null && item.gameObject.activeInHierarchy) item.SimulateClick();
 	}
 
 	/// <summary>The tasks window: one row for the room in view.</summary>
