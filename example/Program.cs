@@ -14,7 +14,9 @@ public static class Program {
 
 	public static void Main(string[] args) {
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		Scene.Start(args.Length > 0 ? args[0] : ".");
+		var dataFolder = args.Length > 0 ? args[0] : ".";
+		System.IO.Directory.CreateDirectory(dataFolder);
+		Scene.Start(dataFolder);
 		Console.WriteLine(Help);
 		Print();
 		string line;
