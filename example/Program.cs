@@ -43,7 +43,7 @@ public static class Program {
 			case "tap": Press(view.TasksView.DialogBox.NextButton); break;
 			case "answer": Press(view.NewDataMessage); break;
 			case "house": Press(view.Tree2Button); break;
-			case "wait": for (var t = float.Parse(words[1]); t > 0; t -= 0.1f) Scene.Frame(Math.Min(t, 0.1f)); break;
+			case "wait": Scene.Wait(float.Parse(words[1])); break;
 			case "quests": ListQuests(); break;
 			default: throw new FormatException();
 		}

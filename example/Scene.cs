@@ -37,6 +37,11 @@ public static class Scene {
 		SceneManager.Update();
 	}
 
+	/// <summary>Lets that many seconds pass, in frames of a tenth of a second.</summary>
+	public static void Wait(float seconds) {
+		for (; seconds > 0; seconds -= 0.1f) Frame(Math.Min(seconds, 0.1f));
+	}
+
 	static void Build() {
 		DOTween.KillAll();
 		foreach (var room in TreeDescriptors.Trees[0].FLOORS) RoomNodes(room);
@@ -135,11 +140,13 @@ public static class Scene {
 	}
 
 	static tk2dSprite Sprite(GameObject go, string name) {
-		if (!Art.spriteDefinitions.Any(d => d.name == name)) {
+		var id = Art.spriteDefinitions.FindIndex(d => d.name == name);
+		if (id < 0) {
+			id = Art.spriteDefinitions.Count;
 			Art.spriteDefinitions.Add(new tk2dSpriteDefinition { name = name, size = new Vector3(100, 100) });
 		}
 		var sprite = go.AddComponent<tk2dSprite>();
-		sprite.SetSprite(Art, Art.spriteDefinitions.FindIndex(d => d.name == name));
+		sprite.SetSprite(Art, id);
 		return sprite;
 	}
 

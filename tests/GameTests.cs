@@ -44,10 +44,6 @@ public class GameTests {
 		Scene.Start(dir);
 	}
 
-	static void Wait(float seconds) {
-		for (; seconds > 0; seconds -= 0.1f) Scene.Frame(0.1f);
-	}
-
 	static void Tap() {
 		Dialog.NextButton.SimulateClick();
 		Scene.Frame(0.1f);
@@ -101,7 +97,7 @@ public class GameTests {
 		row.FixButton.SimulateClick();
 		Assert.Equal(5, Saved.MetaStars);
 		Assert.False(View.TasksView.gameObject.activeSelf);
-		Wait(2);
+		Scene.Wait(2);
 		Assert.Equal(1f, Area.Value);
 		var thing = Room("Basement").Entities["1"];
 		Assert.True(thing.Good.gameObject.activeSelf);
@@ -114,7 +110,7 @@ public class GameTests {
 	public void TaskWithTooFewStarsDoesNothing() {
 		Start(SaveOf(4, "\"Basement\": {}"));
 		Program.NewTask("fix", "0").FixButton.SimulateClick();
-		Wait(1);
+		Scene.Wait(1);
 		Assert.Equal(4, Saved.MetaStars);
 		Assert.True(View.TasksView.gameObject.activeSelf);
 		Assert.True(Room("Basement").Entities["0"].Bad.gameObject.activeSelf);
@@ -128,7 +124,7 @@ public class GameTests {
 		Assert.Equal("5", row.PriceTextMesh.text);
 		Assert.False(row.GetComponentInChildren<Blackie>().CanJump);
 		row.FixButton.SimulateClick();
-		Wait(1);
+		Scene.Wait(1);
 		Assert.Equal(new[] { "Basement" }, Saved.FirstTree.Blackies);
 		Assert.Equal("Basement", View.Blackies.Single().name);
 	}
@@ -142,13 +138,13 @@ public class GameTests {
 		Assert.Equal("9", row.PriceTextMesh.text);
 		Assert.Equal("Follow the instructions", row.FixText.text);
 		row.FixButton.SimulateClick();
-		Wait(1);
+		Scene.Wait(1);
 		Assert.Equal("Follow the instructions", Dialog.TitleText.text);
 		Assert.Equal("Итак, 3 2 1 готово!", Dialog.PageText.text);
 		Assert.Equal(new[] { "HeaterOn(Clone)" }, Names(Centre));
 		Tap();
 		Tap();
-		Wait(1);
+		Scene.Wait(1);
 		Assert.False(Dialog.gameObject.activeSelf);
 		Assert.Equal(6, Saved.FirstTree.QuestStates["Winter"]);
 		Assert.Equal(new[] { "HeaterOn(Clone)" }, Names(roomObjects));
@@ -164,7 +160,7 @@ public class GameTests {
 		step.Actions = new Dictionary<int, System.Action<QuestDef>> { { 1, quest => acted = quest } };
 		try {
 			Program.NewTask("quest", "Winter").FixButton.SimulateClick();
-			Wait(1);
+			Scene.Wait(1);
 			Assert.Equal("", Dialog.SpeakerText.text);
 			Assert.Equal(new[] { "CupOfTea(Clone)" }, Names(Centre));
 			Assert.Null(acted);
@@ -172,7 +168,7 @@ public class GameTests {
 			Assert.Equal("ColdBlackie", Dialog.SpeakerText.text);
 			Assert.Equal("Ммм... Спасибо! Очень вкусно.", Dialog.PageText.text);
 			Assert.Same(Quests.GetByName("Winter"), acted);
-			Wait(1);
+			Scene.Wait(1);
 			Assert.Empty(Names(Centre));
 			Tap();
 			Tap();
@@ -215,14 +211,14 @@ public class GameTests {
 		Transform sneakers = null;
 		for (int step = 2; step <= 5; step++) {
 			Program.NewTask("quest", "Runner").FixButton.SimulateClick();
-			Wait(2);
+			Scene.Wait(2);
 			if (step == 2) {
 				Tap();
 				Tap();
 				Assert.StartsWith("These sneakers", Centre.GetComponentInChildren<TextMeshPro>().text);
 			}
 			while (Dialog.gameObject.activeSelf) Tap();
-			Wait(1);
+			Scene.Wait(1);
 			var objects = Room("Gym").transform.Find("Good/QuestObjects");
 			sneakers = sneakers ?? objects.GetChild(0);
 			Assert.Same(sneakers, objects.GetChild(0));
@@ -242,19 +238,19 @@ public class GameTests {
 		var sneakers = objects.GetChild(0);
 		quest.AttachQuestObjects(room, "Sneakers");
 		Assert.Equal(2, objects.childCount);
-		Wait(1);
+		Scene.Wait(1);
 		Assert.Equal(new[] { sneakers }, objects.Cast<Transform>());
 		quest.AttachQuestObjects(room);
-		Wait(1);
+		Scene.Wait(1);
 		Assert.Equal(0, objects.childCount);
 
 		quest.AttachQuestObjectsToCenter(1f, "Medal").Kill();
-		Wait(2);
+		Scene.Wait(2);
 		Assert.Null(Centre);
 		quest.AttachQuestObjectsToCenter(1f, "Medal");
-		Wait(0.5f);
+		Scene.Wait(0.5f);
 		Assert.Null(Centre);
-		Wait(1);
+		Scene.Wait(1);
 		Assert.Equal(new[] { "Medal(Clone)" }, Names(Centre));
 	}
 

@@ -67,15 +67,13 @@ namespace UnityEngine {
 			foreach (var t in go.transform.Subtree()) t.gameObject.isDestroyed = true;
 		}
 
-		public static Object FindObjectOfType(Type type) {
+		static IEnumerable<Component> ActiveComponents() {
 			return Transform.roots.ToList().SelectMany(t => t.Subtree()).Where(t => t.gameObject.activeInHierarchy)
-				.SelectMany(t => t.gameObject.components).FirstOrDefault(type.IsInstanceOfType);
+				.SelectMany(t => t.gameObject.components);
 		}
+		public static Object FindObjectOfType(Type type) { return ActiveComponents().FirstOrDefault(type.IsInstanceOfType); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static T[] FindObjectsOfType<T>() where T : Object {
-			return Transform.roots.ToList().SelectMany(t => t.Subtree()).Where(t => t.gameObject.activeInHierarchy)
-				.SelectMany(t => t.gameObject.components).OfType<T>().ToArray();
-		}
+		public static T[] FindObjectsOfType<T>() where T : Object { return ActiveComponents().OfType<T>().ToArray(); }
 	}
 
 	public class GameObject : Object {
