@@ -136,9 +136,11 @@ public class TreeController : My_tk2dUIBaseDemoController {
 		// Value 1 is the end of the scroll range, where the basement sits. It is set after
 		// SetItemCount so that ContentLength is already valid.
 		scrollableArea.Value = 1f;
-		DoSetActive(basement, true);
-		// Floor n sits at y = -n * itemStride, so the basement goes right below the last floor.
-		basement.localPosition = new Vector3(0,-allItems.Count * itemStride, 0);
+		if (basement != null) {
+			DoSetActive(basement, true);
+			// Floor n sits at y = -n * itemStride, so the basement goes right below the last floor.
+			basement.localPosition = new Vector3(0,-allItems.Count * itemStride, 0);
+		}
 		
 		OnInitialized();
 	}
@@ -199,6 +201,9 @@ public class TreeController : My_tk2dUIBaseDemoController {
 					print("no cached DLC");
 					TreeView.ShowNewDataMessage("tree2", TreeView.ChangeTree);
 				}
+			} else {
+				StateHolder.Instance.Save.CurrentTree = 0;
+				callback();
 			}
 		}
 	}

@@ -11,6 +11,7 @@ using Tree.Nodes.Quests;
 using Tree.Tasks;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -73,6 +74,13 @@ public class GameTests {
 		var content = Area.contentContainer.transform;
 		Assert.Equal(5, content.childCount);
 		Assert.Equal(-9 * 400f, content.Cast<Transform>().Single(t => t.name.StartsWith("Basement")).localPosition.y);
+
+		var build = SceneManager.BuildScene;
+		SceneManager.BuildScene = () => { build(); Object.FindObjectOfType<TreeController>().basementItem = null; };
+		SceneManager.LoadScene(0);
+		Scene.Frame(0);
+		Assert.Equal(4, Area.contentContainer.transform.childCount);
+		Assert.Equal(new[] { "6:Entrance", "7:BoilerRoom", "8:Basement" }, Shown());
 	}
 
 	[Fact]
@@ -298,5 +306,14 @@ public class GameTests {
 		Assert.True(View.Tree2Button.gameObject.activeSelf);
 		Assert.False(View.NewDataMessage.gameObject.activeSelf);
 		Assert.Equal(new[] { "7:Armory", "8:Workshop" }, Shown());
+
+		DLCBehaviour.DLCs.Remove("tree2");
+		try {
+			Start(ReadySave());
+			Assert.Equal(new[] { "7:BoilerRoom", "8:Basement" }, Shown());
+			Assert.Equal(0, StateHolder.Instance.Save.CurrentTree);
+		} finally {
+			DLCBehaviour.DLCs["tree2"] = 1;
+		}
 	}
 }
