@@ -8,7 +8,7 @@ namespace Tree.Tasks {
             Key = "ForestDay",
             NodeType = typeof(ForestDayQuestMechanicNode),
             AlterRoomKey = "Entrance",
-            FloorIndex = "Entrance",
+            FloorKey = "Entrance",
 			Defs = new List<QuestStepDef> {
 				new QuestStepDef {
 					Title = "Прочитать объявление",

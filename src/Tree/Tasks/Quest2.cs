@@ -8,7 +8,7 @@ namespace Tree.Tasks {
             Key = "WarmReminder",
             NodeType = typeof(WarmReminderQuestMechanicNode),
             AlterRoomKey = "BoilerRoom",
-            FloorIndex = "BoilerRoom",
+            FloorKey = "BoilerRoom",
 			Defs = new List<QuestStepDef> {
 				new QuestStepDef {
 					Title = "Проверить котел",

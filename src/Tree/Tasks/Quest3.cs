@@ -8,7 +8,7 @@ namespace Tree.Tasks {
             Key = "BlackiesCulture",
             NodeType = typeof(BlackiesCultureQuestMechanicNode),
             AlterRoomKey = "GuestRoom",
-            FloorIndex = "GuestRoom",
+            FloorKey = "GuestRoom",
 			Defs = new List<QuestStepDef> {
 				new QuestStepDef {
 					Title = "Найти старую книгу",

@@ -8,7 +8,7 @@ namespace Tree.Tasks {
             Key = "SunSymbol",
             NodeType = typeof(SunSymbolQuestMechanicNode),
             AlterRoomKey = "Greenhouse",
-            FloorIndex = "Greenhouse",
+            FloorKey = "Greenhouse",
 			Defs = new List<QuestStepDef> {
 				new QuestStepDef {
 					Title = "Осмотреть теплицу",

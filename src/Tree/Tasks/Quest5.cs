@@ -8,7 +8,7 @@ namespace Tree.Tasks {
             Key = "Vermins",
             NodeType = typeof(VerminsQuestMechanicNode),
             AlterRoomKey = "Kitchen",
-            FloorIndex = "Kitchen",
+            FloorKey = "Kitchen",
 			Defs = new List<QuestStepDef> {
 				new QuestStepDef {
 					Title = "Найти вредителей",

@@ -16,7 +16,7 @@ namespace Tree.Tasks {
             Key = "Winter",    
                         NodeType = typeof(WinterQuestMechanicNode),
             AlterRoomKey = "Basement",
-            FloorIndex = "Basement",
+            FloorKey = "Basement",
 			Defs = new List<QuestStepDef> {
 				new QuestStepDef {
 					// This first step has no ObjectsToAttach, so finishing it re-initializes no

@@ -9,13 +9,13 @@ namespace Tree.Tasks {
     public class Quest7 {
 		/// <summary>
 		/// AlterRoomKey "Gym" gates availability (the Gym floor must be open) and sets the base
-		/// star price. FloorIndex "Gym" picks the floor the task scrolls to.
+		/// star price. FloorKey "Gym" picks the floor the task scrolls to.
 		/// </summary>
 		public static QuestDef RunnerQuest = new QuestDef {
             Key = "Runner",    
                         NodeType = typeof(RunnerQuestMechanicNode),
             AlterRoomKey = "Gym",
-            FloorIndex = "Gym",
+            FloorKey = "Gym",
 			Defs = new List<QuestStepDef> {
 				new QuestStepDef {
 					// Each step is completed once, in order; progress counts finished steps.

@@ -102,7 +102,7 @@ namespace Tree.Tasks
 
         public List<QuestStepDef> Defs;
         public string AlterRoomKey;
-        public string FloorIndex;
+        public string FloorKey;
 
 
         /// <summary>

@@ -13,9 +13,9 @@ namespace Tree.Code.Tasks {
     /// </summary>
     public class QuestStepDef {
         /// <summary>
-        /// A room key, not a number. When null or empty, TaskView uses the quest's FloorIndex.
+        /// The step's room key. When null or empty, TaskView uses the quest's FloorKey.
         /// </summary>
-        public string FloorIndex;
+        public string FloorKey;
         public string[] Dialog;
         
         public string Title;

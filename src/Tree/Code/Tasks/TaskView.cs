@@ -140,9 +140,9 @@ namespace Tree.Code.Tasks {
             var def = questDef.Defs[questProgress];
             _questStepDef = def;
 			
-			var floorKey = string.IsNullOrEmpty(_questStepDef.FloorIndex)
-				? _questDef.FloorIndex
-				: _questStepDef.FloorIndex;
+			var floorKey = string.IsNullOrEmpty(_questStepDef.FloorKey)
+				? _questDef.FloorKey
+				: _questStepDef.FloorKey;
 			_floorIndex = TreeView.RoomKeyToIndexMap[floorKey];
 			// Base room price minus 1, plus finished steps, clamped to [2, 9+CurrentTree]. Base 4
 			// at progress 2 gives 5; base 1 at progress 0 gives 0, raised to 2.
