@@ -100,7 +100,7 @@ public class TreeController : My_tk2dUIBaseDemoController {
 		
 		float start = 0;
 		if (basementItem != null) {
-			var basement = Instantiate(basementItem) as tk2dUILayout;
+			var basement = Instantiate(basementItem);
 			basement.transform.parent = scrollableArea.contentContainer.transform;
 			basement.transform.localPosition = new Vector3(start, 0, 0);
 			DoSetActive(basement.transform, false);
@@ -110,7 +110,7 @@ public class TreeController : My_tk2dUIBaseDemoController {
 
 		// Every room holder is added to this template before cloning, so each pooled instance
 		// carries all rooms of the current house.
-		var item = Instantiate(prefabItem) as tk2dUILayout;
+		var item = Instantiate(prefabItem);
 		Transform holes = item.transform.Find("Trunk/Hole");
 		foreach(string floorPref in RoomHanlder.CurrentTree.FLOORS.Reverse()) {
 			GameObject wall = new GameObject(floorPref);
@@ -120,7 +120,7 @@ public class TreeController : My_tk2dUIBaseDemoController {
 		}
 		int[] currentParts = maxVisibleItems == 3 ? partsOrder_3maxVisible : partsOrder_4maxVisible;
 		for (int i = 0; i < maxVisibleItems; ++i) {
-			var instance = Instantiate(item) as tk2dUILayout;
+			var instance = Instantiate(item);
 			instance.transform.parent = scrollableArea.contentContainer.transform;
 			instance.transform.localPosition = new Vector3(start, 0, 0);
 			instance.transform.name = i.ToString();

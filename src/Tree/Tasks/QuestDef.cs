@@ -80,8 +80,7 @@ namespace Tree.Tasks
             get
             {
                 var treeProgress = AbstractLazySingleton<StateHolder>.Instance.Save.GetCurrentTreeState().QuestStates;
-                var def = Defs[treeProgress[Key] - 1];
-                return def;
+                return Defs[treeProgress[Key] - 1];
             }
         }
         /// <summary>
@@ -95,8 +94,7 @@ namespace Tree.Tasks
                 var treeProgress = AbstractLazySingleton<StateHolder>.Instance.Save.GetCurrentTreeState().QuestStates;
                 treeProgress.TryGetValue(Key, out var questProgress);
                 MonoBehaviour.print("state: " + questProgress);
-                var def = Defs[questProgress];
-                return def;
+                return Defs[questProgress];
             }
         }
 
@@ -184,13 +182,12 @@ namespace Tree.Tasks
 
             foreach (var child in childrenList)
             {
-                var child1 = child;
                 // OnKill runs on completion or on an early kill, so the object is destroyed either
                 // way.
                 Constants.FancyFadeUp(child, 0)
                     .OnKill(() =>
                     {
-                        GameObject.Destroy(child1.gameObject);
+                        GameObject.Destroy(child.gameObject);
                     });
                     
             }

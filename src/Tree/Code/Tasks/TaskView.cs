@@ -135,10 +135,8 @@ namespace Tree.Code.Tasks {
 	            return;
 			}
 
-            var questDef = Quests.GetByName(key);
-            _questDef = questDef;
-            var def = questDef.Defs[questProgress];
-            _questStepDef = def;
+            _questDef = Quests.GetByName(key);
+            _questStepDef = _questDef.Defs[questProgress];
 			
 			var floorKey = string.IsNullOrEmpty(_questStepDef.FloorKey)
 				? _questDef.FloorKey
@@ -146,7 +144,7 @@ namespace Tree.Code.Tasks {
 			_floorIndex = TreeView.RoomKeyToIndexMap[floorKey];
 			// Base room price minus 1, plus finished steps, clamped to [2, 9+CurrentTree]. Base 4
 			// at progress 2 gives 5; base 1 at progress 0 gives 0, raised to 2.
-			Price = Mathf.Clamp(GetPriceByFloor(TreeView.RoomKeyToIndexMap[questDef.AlterRoomKey]) - 1 + questProgress, 2, 9 + AbstractLazySingleton<StateHolder>.Instance.Save.CurrentTree);
+			Price = Mathf.Clamp(GetPriceByFloor(TreeView.RoomKeyToIndexMap[_questDef.AlterRoomKey]) - 1 + questProgress, 2, 9 + AbstractLazySingleton<StateHolder>.Instance.Save.CurrentTree);
             // The sprite is hidden so the quest icon shows in its place.
             FixSprite.GetComponent<MeshRenderer>().enabled = false;
 			MonoBehaviour.print("QUEST STATE: " + questProgress);
