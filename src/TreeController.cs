@@ -146,14 +146,14 @@ public class TreeController : My_tk2dUIBaseDemoController {
 	}
 
 	/// <summary>
-	/// The house counts here are tied to the first house's nine floors. The check also requires
-	/// every quest recorded, the last quest done, and the first room fully fixed.
+	/// The first house needs as many blackies and open floors as it has floors. The check also
+	/// requires every quest recorded, the last quest done, and the first room fully fixed.
 	/// </summary>
 	public static bool IsReadyToStartTree2() {
 		JsonTreeState treeState = StateHolder.Instance.Save.GetTreeState(0);
 		string firstRoom = TreeDescriptors.Trees[0].FLOORS[0];
-		return treeState.Blackies.Count == 9 &&
-		treeState.FloorStates.Keys.Count == 9 &&
+		return treeState.Blackies.Count == TreeDescriptors.Trees[0].FLOORS.Length &&
+		treeState.FloorStates.Keys.Count == TreeDescriptors.Trees[0].FLOORS.Length &&
 		treeState.QuestStates.Count == Tree.Tasks.Quests.AllQuests.Count &&
 		treeState.QuestStates.TryGetValue(Tree.Tasks.Quests.AllQuests.Last().Key, out var lastProgress) && lastProgress >= Tree.Tasks.Quests.AllQuests.Last().Defs.Count &&
 		treeState.FloorStates[firstRoom].Fixed.Count == StateHolder.Instance.Index.GetFloorSizeByKey(firstRoom);

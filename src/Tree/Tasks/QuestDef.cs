@@ -232,7 +232,7 @@ namespace Tree.Tasks
                 }
                 else
                 {
-                    var term = "Quests1/" + Key + "_" + prefabName;
+                    var term = Quests.Quest1Prefix + Key + "_" + prefabName;
                     MonoBehaviour.print("looking for prefab term: " + term);
                     text.text = LocalizationManager.GetTranslation(term);
                 }

@@ -26,7 +26,7 @@ namespace Tree.Code.Tasks {
                 }
 
                 // Terms are 1-based. Index 0 of "Winter" gives "Quests1/Winter_1_title".
-                var term = "Quests1/" + QuestDef.Key + "_" + (Index + 1) + "_title";
+                var term = Quests.Quest1Prefix + QuestDef.Key + "_" + (Index + 1) + "_title";
                 MonoBehaviour.print("looking for title term: " + term);
                 return LocalizationManager.GetTranslation(term);
             }

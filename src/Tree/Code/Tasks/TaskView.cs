@@ -142,9 +142,9 @@ namespace Tree.Code.Tasks {
 				? _questDef.FloorKey
 				: _questStepDef.FloorKey;
 			_floorIndex = TreeView.RoomKeyToIndexMap[floorKey];
-			// Base room price minus 1, plus finished steps, clamped to [2, 9+CurrentTree]. Base 4
-			// at progress 2 gives 5; base 1 at progress 0 gives 0, raised to 2.
-			Price = Mathf.Clamp(GetPriceByFloor(TreeView.RoomKeyToIndexMap[_questDef.AlterRoomKey]) - 1 + questProgress, 2, 9 + AbstractLazySingleton<StateHolder>.Instance.Save.CurrentTree);
+			// Base room price minus 1, plus finished steps, clamped to [2, FLOORS.Length+CurrentTree].
+			// Base 4 at progress 2 gives 5; base 1 at progress 0 gives 0, raised to 2.
+			Price = Mathf.Clamp(GetPriceByFloor(TreeView.RoomKeyToIndexMap[_questDef.AlterRoomKey]) - 1 + questProgress, 2, RoomHanlder.CurrentTree.FLOORS.Length + AbstractLazySingleton<StateHolder>.Instance.Save.CurrentTree);
             // The sprite is hidden so the quest icon shows in its place.
             FixSprite.GetComponent<MeshRenderer>().enabled = false;
 			MonoBehaviour.print("QUEST STATE: " + questProgress);
