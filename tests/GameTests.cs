@@ -307,13 +307,14 @@ public class GameTests {
 		Assert.False(View.NewDataMessage.gameObject.activeSelf);
 		Assert.Equal(new[] { "7:Armory", "8:Workshop" }, Shown());
 
+		var version = DLCBehaviour.DLCs["tree2"];
 		DLCBehaviour.DLCs.Remove("tree2");
 		try {
 			Start(ReadySave());
 			Assert.Equal(new[] { "7:BoilerRoom", "8:Basement" }, Shown());
 			Assert.Equal(0, StateHolder.Instance.Save.CurrentTree);
 		} finally {
-			DLCBehaviour.DLCs["tree2"] = 1;
+			DLCBehaviour.DLCs["tree2"] = version;
 		}
 	}
 }
